@@ -23,6 +23,7 @@ namespace GSM
         private bool m_FirstRun = false;
         private bool m_SecondRun = false;
         private bool m_DarkTheme = false;
+        private int m_Rights = -1; // every right while nobody is logged in
         private UC_Mother m_CurrentUC = null;
         private ToolTip m_TP = FendatraDesign.MyToolTip();
         private YODA.UC_Mailing uC_Mailing = null;
@@ -150,6 +151,7 @@ namespace GSM
                 }
             }
 
+            if (CConfig.CUSTOM(CConfig.OEM.Tormedex)) EverWinImport();
             b = GestionQuotidienne();
 
             if (b)
@@ -559,7 +561,7 @@ namespace GSM
             }
 
             CConfig.LoginUser = man.GetUser();
-            CConfig.LoginRights = man.GetRights();
+            CConfig.LoginRights = m_Rights = man.GetRights();
             return true;
         }
 
@@ -626,7 +628,7 @@ namespace GSM
             MyMessage("Affaires", 360, 361);
             MyMessage("Locations", 426, 426);
             MyMessage("Paniers", 537, 538);
-            MyMessage("Graphics", 590, 598);
+            MyMessage("DashBoard", 590, 598);
             MyMessage("Commandes", 600, 601);
             MyMessage("WC", 612, 613);
             MyMessage("Compositions", 617, 618);
@@ -656,7 +658,7 @@ namespace GSM
             FrenchToolTip("Affaires", "Gestion des affaires");
             FrenchToolTip("Locations", "Gestion des locations");
             FrenchToolTip("Paniers", "Gestion des paniers");
-            FrenchToolTip("Graphics", "Visualiser les graphiques de stock");
+            FrenchToolTip("DashBoard", "Visualiser les graphiques de stock");
             FrenchToolTip("Commandes", "Gestion des commandes fournisseurs");
             FrenchToolTip("WC", "Interface avec WooCommerce");
             FrenchToolTip("Compositions", "Gestion des compositions");
