@@ -96,7 +96,7 @@ namespace FendatraLib
 
         public static void SetButtonStyle(Button button, string name)
         {
-            button.Name = name;
+            button.AccessibleName = name;
             button.FlatStyle = FlatStyle.Flat;
             button.FlatAppearance.BorderSize = 0;
             button.ForeColor = m_Fore;
