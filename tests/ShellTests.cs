@@ -45,13 +45,9 @@ public class ShellTests : GsmTest
     [Fact]
     public void MissingSettingsAskToGoOnAndNoEndsTheProgram()
     {
-        MainForm5Ended(Start());
-        Assert.Contains("Parameter file is missing", m_Messages[0]);
-    }
-
-    private static void MainForm5Ended(Form form)
-    {
+        Form form = Start();
         Assert.True(form.IsDisposed || !form.Visible);
+        Assert.Contains("Parameter file is missing", m_Messages[0]);
     }
 
     [Fact]
