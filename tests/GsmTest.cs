@@ -11,8 +11,6 @@ using GSM;
 using MySqlConnector;
 using Xunit;
 
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
-
 // Starts MainForm5 as Program does, in a folder of its own with its GSM.ini and a new test base,
 // and answers its modal dialogs: m_Dialogs in turn, else No; m_Messages keeps their texts.
 public abstract class GsmTest : IDisposable
@@ -126,23 +124,24 @@ public abstract class GsmTest : IDisposable
         form.DialogResult = DialogResult.Yes;
     }
 
-    // The instances of GSM.exe that the tests started
-    protected static void KillStartedPrograms()
+    // The command lines of the instances of GSM.exe that the tests started, by process
+    protected static Dictionary<int, string> StartedPrograms()
     {
+        Dictionary<int, string> programs = new Dictionary<int, string>();
         foreach (string dir in Directory.GetDirectories("/proc"))
         {
             int pid;
-            if (!int.TryParse(Path.GetFileName(dir), out pid) || pid == System.Diagnostics.Process.GetCurrentProcess().Id)
-                continue;
             try
             {
-                if (File.ReadAllText(dir + "/cmdline").Contains(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "GSM.exe")))
-                    System.Diagnostics.Process.GetProcessById(pid).Kill();
+                string line = File.ReadAllText(dir + "/cmdline").Replace('\0', ' ');
+                if (int.TryParse(Path.GetFileName(dir), out pid) && line.Contains(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "GSM.exe")))
+                    programs[pid] = line;
             }
             catch (Exception)
             {
             }
         }
+        return programs;
     }
 
     protected static void WaitFor(Func<bool> condition)
@@ -154,6 +153,12 @@ public abstract class GsmTest : IDisposable
 
     public void Dispose()
     {
+        foreach (int pid in StartedPrograms().Keys)
+        {
+            System.Diagnostics.Process program = System.Diagnostics.Process.GetProcessById(pid);
+            program.Kill();
+            program.WaitForExit(5000);
+        }
         Environment.CurrentDirectory = m_OldFolder;
         try
         {
