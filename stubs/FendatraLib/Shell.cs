@@ -1,7 +1,6 @@
 // Stand-in for the maker's shared library (FendatraLib): the window shell, tabs and their buttons.
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.Drawing;
 using System.Windows.Forms;
 
@@ -34,8 +33,8 @@ namespace FendatraLib
         // Starts the update program, then closes
         public void MyClose(string toExe, Form form)
         {
-            if (toExe.IsValidString() && System.IO.File.Exists(toExe))
-                Process.Start(toExe);
+            if (toExe.IsValidString())
+                Tools.Launcher(toExe, false);
             MyClose(form);
         }
     }
