@@ -8,26 +8,30 @@ namespace FendatraLib
     public static class Local
     {
         private static int m_Local = 0;
-        private static Dictionary<int, string> m_Texts = new Dictionary<int, string>();
+        private static Dictionary<int, string> m_Texts = null;
 
-        // 0 French, 1 English: the texts of messages.txt, one "n=text" a line
+        // 0 French, 1 English
         public static void SetLocal(int local)
         {
             m_Local = local;
-            m_Texts.Clear();
-            if (local == 0 || !File.Exists("messages.txt"))
-                return;
-            foreach (string line in File.ReadAllLines("messages.txt"))
-            {
-                int pos = line.IndexOf('=');
-                int n;
-                if (pos > 0 && int.TryParse(line.Substring(0, pos), out n))
-                    m_Texts[n] = line.Substring(pos + 1);
-            }
+            m_Texts = null;
         }
 
+        // Message n of messages.txt, one "n=text" a line
         public static string Text(int n)
         {
+            if (m_Texts == null)
+            {
+                m_Texts = new Dictionary<int, string>();
+                if (File.Exists("messages.txt"))
+                    foreach (string line in File.ReadAllLines("messages.txt"))
+                    {
+                        int pos = line.IndexOf('=');
+                        int num;
+                        if (pos > 0 && int.TryParse(line.Substring(0, pos), out num))
+                            m_Texts[num] = line.Substring(pos + 1);
+                    }
+            }
             string str;
             return m_Texts.TryGetValue(n, out str) ? str : "";
         }
