@@ -74,7 +74,7 @@ namespace GSM
 
         public void ChangeMyTab(string TabName, string arg)
         {
-            uc_Orders.SearchSupplier(arg);
+            uc_Orders?.SearchSupplier(arg);
         }
 
         public MainForm5()
@@ -143,7 +143,7 @@ namespace GSM
 
             if (CConfig.CUSTOM(CConfig.OEM.OBLAZA))
             {
-                string[] str = Environment.CommandLine.Split(' ');
+                string[] str = Environment.GetCommandLineArgs();
                 if (str.Length > 1)
                 {
                     CConfig.LoginUser = str[1];
@@ -527,7 +527,7 @@ namespace GSM
             if (CConfig.Trace)
                 CLog.Trace("Ligne de commande: " + Environment.CommandLine);
 
-            string[] str = Environment.CommandLine.Split(' ');
+            string[] str = Environment.GetCommandLineArgs();
 
             bool fastValidated = false;
             if ((str.Length > 2) && CConfig.FastLogin)
@@ -771,7 +771,7 @@ namespace GSM
             {
                 // Firstrun, display the help
                 if (m_FirstRun)
-                    uc_Tools.userControlToolsConfig1.ButtonColorClick(1);
+                    (uc_Tools ?? new UC_Tools()).userControlToolsConfig1.ButtonColorClick(1);
                 else
                     Persistant2.Set("LastBackup.txt", current.ToString());
 
@@ -925,6 +925,8 @@ namespace GSM
                     if (ChangeOBLAZA(comboBoxBase.Text) == 0)
                         return;
                 }
+                if (comboBoxBase.SelectedIndex < 0)
+                    return;
                 int n = m_Stocks[comboBoxBase.SelectedIndex].Launch();
                 if (n == 0)
                     Application.Exit();

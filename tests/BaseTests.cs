@@ -41,12 +41,26 @@ public class BaseTests : GsmTest
         Start(form =>
         {
             CTab.GetTab("Produits").Button.PerformClick();
-            DataGridView grid = Grid(form);
-            typeof(DataGridView).GetMethod("OnCellDoubleClick", BindingFlags.NonPublic | BindingFlags.Instance)
-                .Invoke(grid, new object[] { new DataGridViewCellEventArgs(0, 1) });
+            DoubleClickSecondRow(form);
             Assert.IsType<UC_Orders>(Find<Panel>(form, "panelDisplayContent").Controls[0]);
             Assert.Equal("Commandes", Find<Label>(form, "labelTabName").Text);
             Assert.Equal(new[] { "B2", "B3" }, Grid(form).Rows.Cast<DataGridViewRow>().Select(r => r.Cells["reference"].Value));
         });
+
+        // With no orders tab, the products stay
+        CTab.m_Tabs.Clear();
+        Ini("PRODUITS=1");
+        Start(form =>
+        {
+            CTab.GetTab("Produits").Button.PerformClick();
+            DoubleClickSecondRow(form);
+            Assert.IsType<UC_Products>(Find<Panel>(form, "panelDisplayContent").Controls[0]);
+        });
+    }
+
+    private static void DoubleClickSecondRow(Form form)
+    {
+        typeof(DataGridView).GetMethod("OnCellDoubleClick", BindingFlags.NonPublic | BindingFlags.Instance)
+            .Invoke(Grid(form), new object[] { new DataGridViewCellEventArgs(0, 1) });
     }
 }

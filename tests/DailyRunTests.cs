@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
+using FendatraLib;
 using GsmLib;
 using NPOI.HSSF.UserModel;
 using NPOI.SS.UserModel;
@@ -18,6 +19,16 @@ public class DailyRunTests : GsmTest
         Assert.Equal("-1", File.ReadAllText("LastBackup.txt"));
         Assert.Equal(System.Drawing.Color.FromArgb(0x1F, 0x3A, 0x5F), CConfig.DesignColorPanel);
         Assert.Contains("raccourci", m_Messages.Last());
+
+        // A user without the tools tab (bit 4) takes them too
+        CTab.m_Tabs.Clear();
+        File.Delete("LastBackup.txt");
+        string[] args = Environment.GetCommandLineArgs();
+        File.WriteAllText("login", args[1] + ";" + args[2] + ";32");
+        Ini("LOGIN=1", "FASTLOGIN=1", "PRODUITS=1", "OUTILS=1");
+        Start();
+        Assert.Null(CTab.GetTab("Outils"));
+        Assert.Equal(System.Drawing.Color.FromArgb(0x1F, 0x3A, 0x5F), CConfig.DesignColorPanel);
     }
 
     [Fact]

@@ -55,7 +55,7 @@ public class LoginTests : GsmTest
     [Fact]
     public void FastLoginFromTheCommandLineLimitsTheTabs()
     {
-        string[] args = Environment.CommandLine.Split(' ');
+        string[] args = Environment.GetCommandLineArgs();
         File.WriteAllText("login", args[1] + ";" + args[2] + ";" + RIGHTS);
         Start();
         Assert.Equal(args[1], CConfig.LoginUser);

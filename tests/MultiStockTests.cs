@@ -51,6 +51,7 @@ public class MultiStockTests : GsmTest
         Start(form =>
         {
             ComboBox combo = Find<ComboBox>(form, "comboBoxBase");
+            combo.SelectedIndex = -1; // as Windows leaves it once a text of no stock is typed
             Enter(combo, "9");
             Assert.Equal("Inconnu", m_Messages.Last());
             Enter(combo, "&é");
