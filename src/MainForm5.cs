@@ -143,10 +143,10 @@ namespace GSM
 
             if (CConfig.CUSTOM(CConfig.OEM.OBLAZA))
             {
-                string[] str = Environment.GetCommandLineArgs();
-                if (str.Length > 1)
+                string[] args = Environment.GetCommandLineArgs();
+                if (args.Length > 1)
                 {
-                    CConfig.LoginUser = str[1];
+                    CConfig.LoginUser = args[1];
                     this.Text = this.Text + " Badge " + CConfig.LoginUser;
                 }
             }
@@ -527,13 +527,13 @@ namespace GSM
             if (CConfig.Trace)
                 CLog.Trace("Ligne de commande: " + Environment.CommandLine);
 
-            string[] str = Environment.GetCommandLineArgs();
+            string[] args = Environment.GetCommandLineArgs();
 
             bool fastValidated = false;
-            if ((str.Length > 2) && CConfig.FastLogin)
+            if ((args.Length > 2) && CConfig.FastLogin)
             {
-                man.SetUser(str[1]);
-                man.SetPassword(str[2]);
+                man.SetUser(args[1]);
+                man.SetPassword(args[2]);
                 fastValidated = man.CheckPassword();
             }
 
@@ -808,9 +808,9 @@ namespace GSM
                 if (CConfig.Synthese == CConfig.SynthesysLogbook.EvraviaTormedex)
                 {
                     m_GSM.SetDefaultConnection();
-                    LogbookSynthesis_Specific ansync = new LogbookSynthesis_Specific();
-                    ansync.SetLibGSM(m_GSM);
-                    ansync.SyntheseTormedex(false);
+                    LogbookSynthesis_Specific synthesis = new LogbookSynthesis_Specific();
+                    synthesis.SetLibGSM(m_GSM);
+                    synthesis.SyntheseTormedex(false);
                 }
                 bReturn = true;
             }
@@ -851,12 +851,12 @@ namespace GSM
             if (CConfig.AutoStart == 0)
                 return;
 
-            string[] str = Environment.CommandLine.Split(' ', ':');
-            if (str.Length > 4)
+            string[] parts = Environment.CommandLine.Split(' ', ':');
+            if (parts.Length > 4)
             {
-                string Table = str[2];
-                string Champs = str[3];
-                string Valeur = str[4];
+                string Table = parts[2];
+                string Champs = parts[3];
+                string Valeur = parts[4];
                 if (!IsSqlName(Table) || !IsSqlName(Champs))
                     return;
                 string SQL = "SELECT * from " + Table + " WHERE " + Champs + "='" + Valeur.Replace("'", "''") + "'";
@@ -900,7 +900,7 @@ namespace GSM
             return n;
         }
 
-        private int ChangeBase2(string target, string badge = null)
+        private int ChangeBaseByName(string target, string badge = null)
         {
             int index = comboBoxBase.FindString(target);
             if (index >= 0)
@@ -936,7 +936,7 @@ namespace GSM
         public static void ButtonHelp()
         {
             // Launch help methods
-            GsmHelp.Show2(CConfig.DesignColorWindow, CConfig.DesignColorButton, Local.IsFrench());
+            GsmHelp.Show(CConfig.DesignColorWindow, CConfig.DesignColorButton, Local.IsFrench());
         }
 
         private void ButtonHelp(object sender, EventArgs e)
@@ -954,7 +954,7 @@ namespace GSM
             ButtonHelp(sender, e);
         }
 
-        private void Form1_Closing(object sender, EventArgs e)
+        private void MainForm_Closing(object sender, EventArgs e)
         {
             if (m_FirstRun)
             {
@@ -987,7 +987,7 @@ namespace GSM
                 return;
 
             comboBoxBase.Text = MainTools.NumKeys(comboBoxBase.Text);
-            if (ChangeBase2(comboBoxBase.Text) == 0)
+            if (ChangeBaseByName(comboBoxBase.Text) == 0)
                 return;
 
             if (CConfig.CUSTOM(CConfig.OEM.OBLAZA))
@@ -1597,7 +1597,7 @@ namespace GSM
             this.Margin = new System.Windows.Forms.Padding(4);
             this.Name = "MainForm5";
             this.Text = "GSM";
-            this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.Form1_Closing);
+            this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.MainForm_Closing);
             this.Load += new System.EventHandler(this.MainForm_Load);
             this.SizeChanged += new System.EventHandler(this.MainForm5_SizeChanged);
             this.MouseDown += new System.Windows.Forms.MouseEventHandler(this.MainForm5_MouseDown);

@@ -8,7 +8,7 @@ namespace GsmLib
     public static class GsmHelp
     {
         // The help window in the given colours and language
-        public static void Show2(Color window, Color button, bool french)
+        public static void Show(Color window, Color button, bool french)
         {
             Form form = new Form();
             form.Name = "GsmHelp";
