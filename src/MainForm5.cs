@@ -95,8 +95,7 @@ namespace GSM
                 m_Abort = true;
                 Application.Exit();
             }
-            if (FendatraDesign.IsDarkColor2(CConfig.DesignColorPanel)) m_DarkTheme = true;
-            else m_DarkTheme = false;
+            m_DarkTheme = FendatraDesign.IsDarkColor2(CConfig.DesignColorPanel);
             CButton.SetColors(m_DarkTheme);
             if (CConfig.Produits)
             {
@@ -672,7 +671,7 @@ namespace GSM
             if (n != 0)
             {
                 MessageBox.Show(FendatraSqlDump.Error());
-                n = FendatraSqlDump.CopyTableToCsv(Destination, CConfig.Connection + ";NOSSL;", TableName);
+                FendatraSqlDump.CopyTableToCsv(Destination, CConfig.Connection + ";NOSSL;", TableName);
             }
         }
 
@@ -714,8 +713,7 @@ namespace GSM
                         break;
                     }
                     MessageBox.Show("Erreurs pendant la sauvegarde vers " + Destination);
-                    bool b = Local.MyQuestion(this, "Nouvel essai", false);
-                    if (!b)
+                    if (!Local.MyQuestion(this, "Nouvel essai", false))
                     {
                         break;
                     }
@@ -819,10 +817,9 @@ namespace GSM
         
         private void EverWinImport()
         {
-            int n = CConfig.GetIntValue("EVERWIN", "TIME", 60000);
             Timer t = new Timer();
             t.Tag = "EVERWIN";
-            t.Interval = n;
+            t.Interval = CConfig.GetIntValue("EVERWIN", "TIME", 60000);
             t.Tick += new EventHandler(EverWinTick);
             t.Start();
         }
@@ -1243,7 +1240,7 @@ namespace GSM
             if ((!CConfig.SubstocksTable) && (!CConfig.ConfigTable))
                 return;
 
-            int n = m_GSM.Open();
+            m_GSM.Open();
 
             if (CConfig.SubstocksTable)
             {
@@ -1265,8 +1262,7 @@ namespace GSM
             }
             else
             {
-                bool b = Local.MyQuestion(this, Local.Text("Voulez-vous redémarrer le logiciel ?", "Do you want to restart ?"), true);
-                if (!b) return;
+                if (!Local.MyQuestion(this, Local.Text("Voulez-vous redémarrer le logiciel ?", "Do you want to restart ?"), true)) return;
                 // End of GSM
                 FendatraProcess.Suicide(this);
                 // Close current one
@@ -1309,8 +1305,7 @@ namespace GSM
             // Test for DashBoard WEB
             if (Tools.ControlKeyPressed())
             {
-                DateTime dt = DateTime.Now;
-                int days = dt.DayOfYear;
+                int days = DateTime.Now.DayOfYear;
                 days -= 278;
                 MessageBox.Show("" + (-days) + " days");
                 return;
