@@ -1119,9 +1119,9 @@ namespace GSM
         {
             FormatMinMaxCloseButton(buttonReduce);
             FormatMinMaxCloseButton(buttonClose);
-            FormatMinMaxCloseButton(buttonMinimize);
+            FormatMinMaxCloseButton(buttonMaximize);
             panelTopHeader.Controls.Add(this.buttonReduce);
-            panelTopHeader.Controls.Add(this.buttonMinimize);
+            panelTopHeader.Controls.Add(this.buttonMaximize);
             panelTopHeader.Controls.Add(this.buttonClose);
         }
 
@@ -1133,7 +1133,7 @@ namespace GSM
             panelDisplayContent.Size = new Size(W - panelControlButtons.Width, H - panelTopHeader.Height);
             panelDisplayContent.Location = new Point(panelControlButtons.Width, panelTopHeader.Height);
             // Logo SIM
-            pictureBoxLogo.Location = new Point(buttonMinimize.Location.X - 180, 0);
+            pictureBoxLogo.Location = new Point(buttonMaximize.Location.X - 180, 0);
             // Tab Name
             labelTabName.Location = new Point((panelTopHeader.Width - labelTabName.Width) / 2 - 60, (panelTopHeader.Height - labelTabName.Height) / 2);
             // Logo position
@@ -1326,7 +1326,7 @@ namespace GSM
                 Application.Exit();
         }
 
-        private void buttonMinimize_Click(object sender, EventArgs e)
+        private void buttonMaximize_Click(object sender, EventArgs e)
         {
             BigSize();
         }
@@ -1378,7 +1378,7 @@ namespace GSM
         private System.Windows.Forms.PictureBox pictureBoxLogo;
         private System.Windows.Forms.Button buttonReduce;
         private System.Windows.Forms.Button buttonClose;
-        private System.Windows.Forms.Button buttonMinimize;
+        private System.Windows.Forms.Button buttonMaximize;
         private System.Windows.Forms.Button buttonLogoFendatra;
         private System.Windows.Forms.Panel panelControlButtons;
 
@@ -1395,7 +1395,7 @@ namespace GSM
             this.labelCopyrightVersion = new System.Windows.Forms.Label();
             this.panelTopHeader = new System.Windows.Forms.Panel();
             this.buttonClose = new System.Windows.Forms.Button();
-            this.buttonMinimize = new System.Windows.Forms.Button();
+            this.buttonMaximize = new System.Windows.Forms.Button();
             this.labelTabName = new System.Windows.Forms.Label();
             this.buttonReduce = new System.Windows.Forms.Button();
             this.pictureBoxLogo = new System.Windows.Forms.PictureBox();
@@ -1477,7 +1477,7 @@ namespace GSM
             this.panelTopHeader.BackColor = System.Drawing.Color.Transparent;
             this.panelTopHeader.Controls.Add(this.buttonClose);
             this.panelTopHeader.Controls.Add(this.comboBoxBase);
-            this.panelTopHeader.Controls.Add(this.buttonMinimize);
+            this.panelTopHeader.Controls.Add(this.buttonMaximize);
             this.panelTopHeader.Controls.Add(this.labelTabName);
             this.panelTopHeader.Controls.Add(this.labelCopyrightVersion);
             this.panelTopHeader.Controls.Add(this.buttonReduce);
@@ -1501,17 +1501,17 @@ namespace GSM
             this.buttonClose.UseVisualStyleBackColor = true;
             this.buttonClose.Click += new System.EventHandler(this.buttonClose_Click);
             // 
-            // buttonMinimize
+            // buttonMaximize
             // 
-            this.buttonMinimize.FlatStyle = System.Windows.Forms.FlatStyle.Flat;
-            this.buttonMinimize.Image = ((System.Drawing.Image)(resources.GetObject("buttonMinimize.Image")));
-            this.buttonMinimize.Location = new System.Drawing.Point(729, 39);
-            this.buttonMinimize.Margin = new System.Windows.Forms.Padding(2);
-            this.buttonMinimize.Name = "buttonMinimize";
-            this.buttonMinimize.Size = new System.Drawing.Size(44, 51);
-            this.buttonMinimize.TabIndex = 26;
-            this.buttonMinimize.UseVisualStyleBackColor = true;
-            this.buttonMinimize.Click += new System.EventHandler(this.buttonMinimize_Click);
+            this.buttonMaximize.FlatStyle = System.Windows.Forms.FlatStyle.Flat;
+            this.buttonMaximize.Image = ((System.Drawing.Image)(resources.GetObject("buttonMaximize.Image")));
+            this.buttonMaximize.Location = new System.Drawing.Point(729, 39);
+            this.buttonMaximize.Margin = new System.Windows.Forms.Padding(2);
+            this.buttonMaximize.Name = "buttonMaximize";
+            this.buttonMaximize.Size = new System.Drawing.Size(44, 51);
+            this.buttonMaximize.TabIndex = 26;
+            this.buttonMaximize.UseVisualStyleBackColor = true;
+            this.buttonMaximize.Click += new System.EventHandler(this.buttonMaximize_Click);
             // 
             // labelTabName
             // 
